@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using AutoPasswd;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
