@@ -143,8 +143,8 @@ namespace AutoPasswd {
 
 		private bool InstallAutoPasswdService(string serviceName) {
 			// The service executable must sit beside this application's executable and is started
-			// with /s.
-			var binPath = Application.StartupPath + "\\" + AutoPasswderviceName + ".exe /s";
+			// with /s; its path is quoted, as the folder may hold spaces.
+			var binPath = "\"" + Application.StartupPath + "\\" + AutoPasswderviceName + ".exe\" /s";
 			// Removing first means each Apply with the box checked registers the service again
 			// with the current path.
 			ServiceHelper.Uninstall(serviceName);

@@ -21,7 +21,7 @@ namespace AutoPasswd {
 
 		public static void Install(string serviceName, string displayName, string binPath, string description,
 			ServiceStartType startType, ServiceAccount account, string[] dependencies) {
-			var args = "create " + serviceName + " binPath= \"" + binPath + "\" DisplayName= \"" + displayName +
+			var args = "create " + serviceName + " binPath= \"" + binPath.Replace("\"", "\\\"") + "\" DisplayName= \"" + displayName +
 			           "\" start= " + startType.ToString().ToLower() + " obj= " + account;
 			if (dependencies != null) {
 				args += " depend= \"" + string.Join("/", dependencies) + "\"";

@@ -13,7 +13,7 @@ namespace AutoPasswd.Tests {
 			form.Apply();
 
 			var service = File.ReadAllText(Service);
-			Assert.Matches(@"binPath= .*AutoPasswdService\.exe /s\n", service);
+			Assert.Matches(@"binPath= "".*AutoPasswdService\.exe"" /s\n", service);
 			Assert.Contains("start= auto\n", service);
 			Assert.Contains("description= Auto Passwd Service; DallaLor;\n", service);
 
