@@ -13,7 +13,7 @@ namespace AutoPasswd {
 	///     Settings Form
 	/// </summary>
 	public class FormSettings : Form {
-		private const    string  AutoPasswderviceName = "AutoPasswdService";
+		private const    string  AutoPasswdServiceName = "AutoPasswdService";
 		public           bool    IsAdmin;
 		private          IContainer components;
 		private          PictureBox   pictureBoxQrCode;
@@ -77,7 +77,7 @@ namespace AutoPasswd {
 			// uninstall too.
 			if (IsAdmin) {
 				checkBoxBootRst.Enabled = true;
-				checkBoxBootRst.Checked = ServiceHelper.CheckServiceInstall(AutoPasswderviceName);
+				checkBoxBootRst.Checked = ServiceHelper.CheckServiceInstall(AutoPasswdServiceName);
 			} else {
 				checkBoxBootRst.Enabled = false;
 			}
@@ -122,9 +122,9 @@ namespace AutoPasswd {
 			try {
 				if (IsAdmin) {
 					if (checkBoxBootRst.Checked) {
-						InstallAutoPasswdService(AutoPasswderviceName);
+						InstallAutoPasswdService(AutoPasswdServiceName);
 					} else {
-						UnInstallAutoPasswdService(AutoPasswderviceName);
+						UnInstallAutoPasswdService(AutoPasswdServiceName);
 					}
 				}
 			} catch (Exception ex) {
@@ -144,7 +144,7 @@ namespace AutoPasswd {
 		private bool InstallAutoPasswdService(string serviceName) {
 			// The service executable must sit beside this application's executable and is started
 			// with /s; its path is quoted, as the folder may hold spaces.
-			var binPath = "\"" + Application.StartupPath + "\\" + AutoPasswderviceName + ".exe\" /s";
+			var binPath = "\"" + Application.StartupPath + "\\" + AutoPasswdServiceName + ".exe\" /s";
 			// Removing first means each Apply with the box checked registers the service again
 			// with the current path.
 			ServiceHelper.Uninstall(serviceName);
